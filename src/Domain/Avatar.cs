@@ -1,0 +1,14 @@
+namespace TELTATRO.CloudKit.Domain
+{
+    /// <summary>
+    /// Image asset with pixel size and optional inline bytes.
+    /// </summary>
+    public class Avatar : Asset
+    {
+        public int Width { get; set; }
+
+        public int Height { get; set; }
+
+        public byte[] Image { get; set; }
+    }
+}

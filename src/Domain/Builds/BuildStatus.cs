@@ -1,0 +1,14 @@
+namespace TELTATRO.CloudKit.Domain.Builds
+{
+    #region || Using ||
+
+    #endregion
+
+    /// <summary>
+    ///     Build status
+    /// </summary>
+    public class BuildStatus : Entity
+    {
+       
+    }
+}

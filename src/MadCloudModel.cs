@@ -1,0 +1,228 @@
+namespace TELTATRO.CloudKit
+{
+    using TELTATRO.AppKit;
+    using TELTATRO.CloudKit.Models.Identity;
+    using TELTATRO.CloudKit.Models.License;
+    using TELTATRO.CloudKit.Models.Project;
+    using TELTATRO.CoreKit;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Application-wide cloud session state, together with the static list of servers the client
+    /// can connect to.
+    /// </summary>
+    public class MadCloudModel : CloudViewModel
+    {
+        #region Class Variables
+
+        private UserModel mUser;
+
+        private ProjectDashboardModel mSelectedProject;
+
+        private ProjectInfoModel mSelectedProjectInfo;
+
+        private LicenseSimpleModel mSelectedLicense;
+
+        private bool mIsProjectOpen;
+
+        #endregion
+
+        #region Declarations
+
+        /// <summary>
+        /// Builds the server list once per process. Debug and internal builds add servers from the
+        /// registry first, then the built-in non-production ones; production is always added last,
+        /// so in a release build it is the only entry.
+        /// </summary>
+        static MadCloudModel()
+        {
+            smServers = new List<ServerLocation>();
+            var localUrl = @"http://localhost:49557/";
+            var localPortalUrl = @"http://localhost:6831/";
+
+            var stageUrl = @"http://api-stage.example/";
+            var stagePortalUrl = "http://portal-stage.example";
+
+            var productionUrl = "https://api.example/";
+            var productionPortalUrl = "https://portal.example/";
+
+            var testUrl = "https://api-test.example/";
+            var testPortalUrl = "https://portal-test.example/";
+
+            var devUrl = "https://api-dev.example/";
+            var devPortalUrl = "https://portal-dev.example/";
+
+            var qaUrl = "https://api-qa.example";
+            var qaPortalUrl = "https://portal-qa.example/";
+
+            if (GlobalVariables.DebugMode || GlobalVariables.IsMadbuild)
+            {
+                using (var registry = new Registry(Registry.Shared, @"Central/Servers"))
+                {
+                    // Each registry subfolder describes one server and must have both an ApiPath
+                    // and a PortalPath value to be used.
+                    foreach (string path in registry.GetFolders())
+                    {
+                        string url = registry.GetString(path + "/ApiPath");
+                        string portalUrl = registry.GetString(path + "/PortalPath");
+
+                        // Folders that lack either path are skipped silently.
+                        if (url != null && portalUrl != null)
+                        {
+                            smServers.Add(new ServerLocation()
+                            {
+                                ApiPath = url,
+                                PortalPath = portalUrl
+                            });
+                        }
+                    }
+                }
+
+                // Registry entries come before the built-in entries, so any code that picks by
+                // position sees them first.
+                smServers.Add(new ServerLocation()
+                {
+                    ApiPath = localUrl,
+                    PortalPath = localPortalUrl
+                });
+
+                smServers.Add(new ServerLocation()
+                {
+                    ApiPath = stageUrl,
+                    PortalPath = stagePortalUrl
+                });
+
+                smServers.Add(new ServerLocation()
+                {
+                    ApiPath = testUrl,
+                    PortalPath = testPortalUrl
+                });
+
+                smServers.Add(new ServerLocation()
+                {
+                    ApiPath = devUrl,
+                    PortalPath = devPortalUrl
+                });
+                                
+                smServers.Add(new ServerLocation()
+                {
+                    ApiPath = qaUrl,
+                    PortalPath = qaPortalUrl
+                });
+            }
+
+            smServers.Add(new ServerLocation()
+            {
+                ApiPath = productionUrl,
+                PortalPath = productionPortalUrl
+            });
+        }
+
+        /// <summary>
+        /// Filled only by the static constructor; the list is mutable and is shared by every caller
+        /// through Servers.
+        /// </summary>
+        private static List<ServerLocation> smServers;
+
+        /// <summary>
+        /// Gets the server locations of the
+        /// cloud API that the application will connect to
+        /// </summary>
+        public static List<ServerLocation> Servers
+        {
+            get { return smServers; }
+        }
+
+        /// <summary>
+        /// Gets or sets the current user
+        /// </summary>
+        public UserModel User
+        {
+            get { return this.mUser; }
+            set
+            {
+                if (ReferenceEquals(value, this.mUser)) return;
+                this.mUser = value;
+                this.OnPropertyChanged("User");
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the selected project
+        /// </summary>
+        public ProjectDashboardModel SelectedProject
+        {
+            get { return this.mSelectedProject; }
+            set
+            {
+                if (ReferenceEquals(value, this.mSelectedProject)) return;
+                this.mSelectedProject = value;
+                this.OnPropertyChanged("SelectedProject");
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the selected project info object
+        /// </summary>
+        public ProjectInfoModel SelectedProjectInfo
+        {
+            get { return this.mSelectedProjectInfo; }
+            set
+            {
+                if (ReferenceEquals(value, this.mSelectedProjectInfo)) return;
+                this.mSelectedProjectInfo = value;
+                this.OnPropertyChanged("SelectedProjectInfo");
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets a value indicating that the project is open
+        /// </summary>
+        public bool IsProjectOpen
+        {
+            get { return this.mIsProjectOpen; }
+            set
+            {
+                if (value == this.mIsProjectOpen) return;
+                this.mIsProjectOpen = value;
+                this.OnPropertyChanged("IsProjectOpen");
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the selected license
+        /// </summary>
+        public LicenseSimpleModel SelectedLicense
+        {
+            get { return this.mSelectedLicense; }
+            set
+            {
+                if (ReferenceEquals(this.mSelectedLicense, value)) return;
+                this.mSelectedLicense = value;
+                this.OnPropertyChanged("SelectedLicense");
+            }
+        }
+
+        #endregion
+
+        #region Overrides
+
+        /// <summary>
+        /// Cleans up the model
+        /// </summary>
+        public override void CleanUp()
+        {
+            // The base cleanup runs first, then the session references are cleared; each setter
+            // raises PropertyChanged only if its value was not already null.
+            base.CleanUp();
+
+            // IsProjectOpen is not reset here, so it keeps its previous value.
+            this.User = null;
+            this.SelectedProject = null;
+            this.SelectedProjectInfo = null;
+            this.SelectedLicense = null;
+        }
+
+        #endregion
+    }
+}
