@@ -102,7 +102,7 @@ namespace TELTATRO.CloudKit
                 CatapultProject? project = targetTargetFile.Project;
                 var ioc = TorbeTraContainer.Shared.Resolve<IMadCloudProvider>("Console");
                 controller = ioc as MadCloudConsoleController;
-                var apiUrl = !string.IsNullOrEmpty(Publisher.CentralApiUrl) ? Publisher.CentralApiUrl : controller.MadCloudModel.SelectedServerSubdomain.Api;
+                var apiUrl = !string.IsNullOrEmpty(Publisher.CentralApiUrl) ? Publisher.CentralApiUrl : controller.MadCloudModel.SelectedServerSubdomain.ApiPath;
 
                 if (string.IsNullOrEmpty(apiUrl))
                 {

@@ -6,7 +6,7 @@ using StructureMap;
 
 namespace TELTATRO.CloudKit
 {
-	public class DependencyInjectionRegistry : Registry {
+	public class DependencyInjectionRegistry : StructureMap.Registry {
 		public DependencyInjectionRegistry() {
 			// Application.Shared can be null, as in a host without the editor, so fixed names
 			// build the store path instead.
@@ -17,6 +17,8 @@ namespace TELTATRO.CloudKit
 			var userCredentialsStore = new FileDataStore($@"{company}\{registryRoot}\MadCloud.Store", false);
 
 			For<IDataStore>().Use(userCredentialsStore);
+			For<MadCloudModel>().Use<MadCloudModel>().Singleton();
+			For<IHttpClientFactory>().Use<HttpClientFactory>().Singleton();
 			For<IMadCloudClient>().Use<MadCloudClient>().Singleton();
 			For<IMadCloudServiceProvider>().Use<MadCloudServiceProvider>().Singleton();
 			// The GUI controller is the default provider; the console one is only available by the

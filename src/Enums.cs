@@ -5,8 +5,8 @@ namespace TELTATRO.CloudKit
     /// </summary>
     public enum BindProjectType
     {
-        BindFull,
-        CloneFromServer
+        CreateNewProject,
+        ExistingProject
     }
 
     /// <summary>

@@ -11,25 +11,30 @@ using System.Threading.Tasks;
 using TELTATRO.AppKit;
 using TELTATRO.AppKit.WebBrowser;
 using TELTATRO.CloudApiKit;
-using TELTATRO.CloudApiKit.Domain;
-using TELTATRO.CloudApiKit.Domain.Builds;
+using TELTATRO.CloudKit.Domain;
+using TELTATRO.CloudKit.Domain.Builds;
 using TELTATRO.CloudApiKit.Enums;
 using TELTATRO.CloudApiKit.Helpers;
 using TELTATRO.CloudApiKit.Interfaces;
 using TELTATRO.CloudApiKit.Models;
 using TELTATRO.CloudApiKit.Models.Analytics;
 using TELTATRO.CloudApiKit.Models.Build;
-using TELTATRO.CloudApiKit.Models.Common;
+using TELTATRO.CloudKit.Models.Common;
 using TELTATRO.CloudApiKit.Models.Identity;
-using TELTATRO.CloudApiKit.Models.License;
-using TELTATRO.CloudApiKit.Models.Permissions;
+using TELTATRO.CloudKit.Models.License;
+using TELTATRO.CloudKit.Models.Permissions;
 using TELTATRO.CloudApiKit.Models.Project;
 using TELTATRO.CloudApiKit.Models.Review;
 using TELTATRO.CloudApiKit.Models.SourceControl;
-using TELTATRO.CloudApiKit.ViewModels;
 using TELTATRO.CloudKit.Models;
+using TELTATRO.CloudKit.Models.Build;
+using TELTATRO.CloudKit.Models.Identity;
+using TELTATRO.CloudKit.Models.Project;
+using TELTATRO.CloudKit.Models.SourceControl;
 using TELTATRO.CoreKit;
 using Newtonsoft.Json;
+using PermissionCategoryModel = TELTATRO.CloudKit.Domain.Permissions.PermissionCategory;
+using SshKeyModel = TELTATRO.CloudKit.Domain.SourceControl.SshKey;
 
 namespace TELTATRO.CloudKit
 {
@@ -1227,7 +1232,7 @@ namespace TELTATRO.CloudKit
             return await PutAsync<AnalyticsKeyBaseModel>(_httpClient, path, httpContent);
         }
 
-        public async Task<MadCloudResult<PageModel<AnalyticsKeyBaseModel>>> GetAnalyticsKeysAsync(int licenseId, int page = 0, int perPage = 20)
+        public async Task<MadCloudResult<PageResult<AnalyticsKeyBaseModel>>> GetAnalyticsKeysAsync(int licenseId, int page = 0, int perPage = 20)
         {
             if (!await IsSessionTokenAvailableAsync())
             {
@@ -1235,7 +1240,7 @@ namespace TELTATRO.CloudKit
             }
 
             var path = $"{GetApiPath(AnalyticsApiBase)}/Key/allBylicense/{licenseId}?page={page}&perPage={perPage}";
-            return await GetAsync<MadCloudResult<PageModel<AnalyticsKeyBaseModel>>>(_httpClient, path);
+            return await GetAsync<MadCloudResult<PageResult<AnalyticsKeyBaseModel>>>(_httpClient, path);
         }
 
         public async Task<AnalyticsKeyBaseModel> GetAnalyticsKeyByIdAsync(int id)
@@ -1532,7 +1537,7 @@ namespace TELTATRO.CloudKit
         {
             // Without a selected server, no client is created, and ApiPath stays null until
             // Initialize(string) or a login sets it.
-            var serverSubdomain = _madCloudModel?.SelectedServerSubdomain?.Api;
+            var serverSubdomain = _madCloudModel?.SelectedServerSubdomain?.ApiPath;
             if (serverSubdomain != null)
             {
                 Initialize(serverSubdomain);

@@ -1,7 +1,6 @@
 using System.Threading;
 using TELTATRO.CloudApiKit;
 using TELTATRO.CloudApiKit.Interfaces;
-using TELTATRO.CloudApiKit.ViewModels;
 
 namespace TELTATRO.CloudKit
 {

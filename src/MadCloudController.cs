@@ -1,33 +1,29 @@
 using TELTATRO.AppKit;
-using TELTATRO.AppKit.Help;
 using TELTATRO.CloudApiKit;
-using TELTATRO.CloudApiKit.Domain;
-using TELTATRO.CloudApiKit.Domain.Projects;
+using TELTATRO.CloudKit.Domain;
+using TELTATRO.CloudKit.Domain.Projects;
 using TELTATRO.CloudApiKit.Enums;
 using TELTATRO.CloudApiKit.Helpers;
 using TELTATRO.CloudApiKit.Interfaces;
 using TELTATRO.CloudApiKit.Models;
 using TELTATRO.CloudApiKit.Models.Analytics;
 using TELTATRO.CloudApiKit.Models.Build;
-using TELTATRO.CloudApiKit.Models.Common;
+using TELTATRO.CloudKit.Models.Common;
 using TELTATRO.CloudApiKit.Models.Identity;
-using TELTATRO.CloudApiKit.Models.License;
-using TELTATRO.CloudApiKit.Models.Permissions;
+using TELTATRO.CloudKit.Models.License;
+using TELTATRO.CloudKit.Models.Permissions;
 using TELTATRO.CloudApiKit.Models.Project;
 using TELTATRO.CloudApiKit.Models.Review;
 using TELTATRO.CloudApiKit.Models.SourceControl;
-using TELTATRO.CloudApiKit.Responses.Build;
-using TELTATRO.CloudApiKit.ViewModels;
-using TELTATRO.CloudApiKit.ViewModels.Common;
-using TELTATRO.CloudKit.Helpers;
 using TELTATRO.CloudKit.Models;
+using TELTATRO.CloudKit.Models.Identity;
+using TELTATRO.CloudKit.Models.Project;
+using TELTATRO.CloudKit.Models.SourceControl;
 using TELTATRO.CommonInterfacesKit;
 using TELTATRO.CommonInterfacesKit.SourceControl;
-using TELTATRO.Containers.StructureMap;
 using TELTATRO.CoreKit;
 using TELTATRO.CoreKit.Threading;
 using TELTATRO.LicensingKit;
-using TELTATRO.LicensingKit.ViewModels;
 using TELTATRO.SourceSafeKit;
 using Newtonsoft.Json;
 using System;
@@ -43,6 +39,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Application = TELTATRO.AppKit.Application;
 using Process = System.Diagnostics.Process;
+using PermissionCategoryModel = TELTATRO.CloudKit.Domain.Permissions.PermissionCategory;
 
 namespace TELTATRO.CloudKit
 {
@@ -510,7 +507,7 @@ namespace TELTATRO.CloudKit
         {
             // Opens the portal page for the license in the default browser, for example the portal
             // address followed by "#/42/analytics" for license 42.
-            Process.Start($"{MadCloudModel.SelectedServerSubdomain.Portal}#/{licenseId}/analytics");
+            Process.Start($"{MadCloudModel.SelectedServerSubdomain.PortalPath}#/{licenseId}/analytics");
         }
 
         /// <summary>
@@ -565,7 +562,7 @@ namespace TELTATRO.CloudKit
             return null;
         }
 
-        public async Task<ProjectSimplifiedModel> GetProjectBySourceUrlAsync(IUrl projectUrl, IResponder responder)
+        public async Task<ProjectSimplifiedModel> GetProjectBySourceUrlAsync(IUrl projectUrl, IResponder responder = null)
         {
             var remoteUrl = GetTorbeTraCentralRemoteUrl(projectUrl, responder);
             return remoteUrl is null ? null : await GetProjectByRemoteUrlAsync(remoteUrl.ToString());
@@ -982,7 +979,7 @@ namespace TELTATRO.CloudKit
             return gitProvider;
         }
 
-        public async Task<bool> ImportProject(IResponder responder, ImportMadCloudModel cloudModel, IUrl destinationFolder)
+        public async Task<bool> ImportProject(IResponder responder, Models.ImportMadCloudModel cloudModel, IUrl destinationFolder)
         {
             var projectModel = await this.mClient.GetGitProject(cloudModel.SelectedProject.Id);
 
@@ -1111,16 +1108,16 @@ namespace TELTATRO.CloudKit
         /// <summary>
         /// Bind project to cloud, if project is null create a new project. Binding to an existing project will remove any flare taskflows.
         /// </summary>
-        public BindProjectStatus BindProject(IResponder responder, ISourceControlProject project, BindProjectModel createProjectModel)
+        public BindProjectStatus BindProject(IResponder responder, ISourceControlProject project, Models.BindProjectModel createProjectModel)
         {
             return BindProject(responder, project, mModel, createProjectModel);
         }
 
-        public async Task<BindProjectModel> GetBindProjectModelAsync(ISourceControlProject project)
+        public async Task<Models.BindProjectModel> GetBindProjectModelAsync(ISourceControlProject project)
         {
             var gitProvider = project?.SourceControlProvider as GitProvider;
             var firstCommitId = gitProvider?.GetFirstCommitId();
-            var createProjectModel = new BindProjectModel
+            var createProjectModel = new Models.BindProjectModel
             {
                 AllowCreateNewProject = project != null,
                 BindType = project != null ? BindProjectType.CreateNewProject : BindProjectType.ExistingProject,
@@ -1154,7 +1151,7 @@ namespace TELTATRO.CloudKit
         /// Only CreateNewProject bindings do work; with ExistingProject the dialog runs with
         /// nothing to do and the status stays unbound.
         /// </summary>
-        public BindProjectStatus BindProject(IResponder responder, ISourceControlProject project, MadCloudModel MadCloudModel, BindProjectModel createProjectModel)
+        public BindProjectStatus BindProject(IResponder responder, ISourceControlProject project, MadCloudModel MadCloudModel, Models.BindProjectModel createProjectModel)
         {
             var status = new BindProjectStatus();
 
@@ -1271,7 +1268,7 @@ namespace TELTATRO.CloudKit
             return true;
         }
 
-        private async Task<bool> BindToNewProjectAsync(IResponder responder, ISourceControlProject project, BindProjectModel createProjectModel, ISourceControlProvider existingSourceControl, CancellationToken cancellation)
+        private async Task<bool> BindToNewProjectAsync(IResponder responder, ISourceControlProject project, Models.BindProjectModel createProjectModel, ISourceControlProvider existingSourceControl, CancellationToken cancellation)
         {
             // The key pair is made and uploaded even for HTTPS bindings, before the cloud project
             // exists.

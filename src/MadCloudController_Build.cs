@@ -1,9 +1,6 @@
 using TELTATRO.CloudApiKit.Enums;
 using TELTATRO.CloudApiKit.Helpers;
 using TELTATRO.CloudApiKit.Models.Build;
-using TELTATRO.CloudApiKit.Models.Common;
-using TELTATRO.CloudApiKit.Models.Permissions;
-using TELTATRO.CloudApiKit.Responses.Build;
 using System;
 using System.Threading.Tasks;
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using TELTATRO.AppKit;
 using TELTATRO.CloudApiKit.Interfaces;
 using TELTATRO.CloudApiKit.Models.Project;
-using TELTATRO.CloudApiKit.ViewModels;
 using TELTATRO.CoreKit;
 
 namespace TELTATRO.CloudKit

@@ -1,10 +1,12 @@
 namespace TELTATRO.CloudKit
 {
     using TELTATRO.AppKit;
+    using TELTATRO.CloudApiKit.Models.Project;
     using TELTATRO.CloudKit.Models.Identity;
     using TELTATRO.CloudKit.Models.License;
     using TELTATRO.CloudKit.Models.Project;
     using TELTATRO.CoreKit;
+    using System;
     using System.Collections.Generic;
 
     /// <summary>
@@ -19,11 +21,15 @@ namespace TELTATRO.CloudKit
 
         private ProjectDashboardModel mSelectedProject;
 
-        private ProjectInfoModel mSelectedProjectInfo;
+        private ProjectInfoCollectionModel mSelectedProjectInfo;
 
         private LicenseSimpleModel mSelectedLicense;
 
         private bool mIsProjectOpen;
+
+        private object mProject;
+
+        private ServerLocation mSelectedServerSubdomain = new ServerLocation();
 
         #endregion
 
@@ -134,6 +140,34 @@ namespace TELTATRO.CloudKit
         }
 
         /// <summary>
+        /// Raised when User changes
+        /// </summary>
+        public event EventHandler UserChanged;
+
+        /// <summary>
+        /// Gets or sets the server the host selected; its paths stay null until one is selected
+        /// </summary>
+        public ServerLocation SelectedServerSubdomain
+        {
+            get { return this.mSelectedServerSubdomain; }
+            set { this.mSelectedServerSubdomain = value ?? new ServerLocation(); }
+        }
+
+        /// <summary>
+        /// Gets or sets the project open in the editor
+        /// </summary>
+        public object Project
+        {
+            get { return this.mProject; }
+            set
+            {
+                if (ReferenceEquals(value, this.mProject)) return;
+                this.mProject = value;
+                this.OnPropertyChanged("Project");
+            }
+        }
+
+        /// <summary>
         /// Gets or sets the current user
         /// </summary>
         public UserModel User
@@ -144,34 +178,35 @@ namespace TELTATRO.CloudKit
                 if (ReferenceEquals(value, this.mUser)) return;
                 this.mUser = value;
                 this.OnPropertyChanged("User");
+                this.UserChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
         /// <summary>
         /// Gets or sets the selected project
         /// </summary>
-        public ProjectDashboardModel SelectedProject
+        public ProjectDashboardModel ProjectDashboard
         {
             get { return this.mSelectedProject; }
             set
             {
                 if (ReferenceEquals(value, this.mSelectedProject)) return;
                 this.mSelectedProject = value;
-                this.OnPropertyChanged("SelectedProject");
+                this.OnPropertyChanged("ProjectDashboard");
             }
         }
 
         /// <summary>
         /// Gets or sets the selected project info object
         /// </summary>
-        public ProjectInfoModel SelectedProjectInfo
+        public ProjectInfoCollectionModel SelectedProjectInfoCollection
         {
             get { return this.mSelectedProjectInfo; }
             set
             {
                 if (ReferenceEquals(value, this.mSelectedProjectInfo)) return;
                 this.mSelectedProjectInfo = value;
-                this.OnPropertyChanged("SelectedProjectInfo");
+                this.OnPropertyChanged("SelectedProjectInfoCollection");
             }
         }
 
@@ -192,14 +227,14 @@ namespace TELTATRO.CloudKit
         /// <summary>
         /// Gets or sets the selected license
         /// </summary>
-        public LicenseSimpleModel SelectedLicense
+        public LicenseSimpleModel License
         {
             get { return this.mSelectedLicense; }
             set
             {
                 if (ReferenceEquals(this.mSelectedLicense, value)) return;
                 this.mSelectedLicense = value;
-                this.OnPropertyChanged("SelectedLicense");
+                this.OnPropertyChanged("License");
             }
         }
 
@@ -218,9 +253,9 @@ namespace TELTATRO.CloudKit
 
             // IsProjectOpen is not reset here, so it keeps its previous value.
             this.User = null;
-            this.SelectedProject = null;
-            this.SelectedProjectInfo = null;
-            this.SelectedLicense = null;
+            this.ProjectDashboard = null;
+            this.SelectedProjectInfoCollection = null;
+            this.License = null;
         }
 
         #endregion

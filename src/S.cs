@@ -22,6 +22,13 @@ namespace TELTATRO.CloudKit
         {
             return Get( langs, typeof(S), id, s);
         }
+        /// <summary>
+        /// Lookup by a string id.
+        /// </summary>
+        public static string Get( string id, string s)
+        {
+            return Get( typeof(S), id, s);
+        }
         public static string GetSL( int id, string s)
         {
             return GetSL( typeof(S), id, s);

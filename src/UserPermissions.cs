@@ -1,6 +1,7 @@
 namespace TELTATRO.CloudKit
 {
     using TELTATRO.CloudKit.Models.Permissions;
+    using PermissionCategoryModel = TELTATRO.CloudKit.Domain.Permissions.PermissionCategory;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
 

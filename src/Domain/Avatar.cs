@@ -10,5 +10,12 @@ namespace TELTATRO.CloudKit.Domain
         public int Height { get; set; }
 
         public byte[] Image { get; set; }
+
+        /// <summary>
+        /// Name the picture is stored under; Extension includes its dot.
+        /// </summary>
+        public string StorageId { get; set; }
+
+        public string Extension { get; set; }
     }
 }

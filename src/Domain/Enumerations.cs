@@ -184,7 +184,12 @@ namespace TELTATRO.CloudKit.Domain
         /// </summary>
         RunOrScheduleScans = 21,
         ManageScans = 22,
-        ViewResults = 23
+        ViewResults = 23,
+        /// <summary>
+        /// Push and pull rights; the names equal the permission category names the server sends.
+        /// </summary>
+        ProjectPush = 24,
+        ProjectPull = 25
     }
 
     /// <summary>
@@ -249,7 +254,12 @@ namespace TELTATRO.CloudKit.Domain
         /// <summary>
         /// The license in an inactive state.
         /// </summary>
-        Inactive = 2
+        Inactive = 2,
+
+        /// <summary>
+        /// The license is switched off; its users are signed out.
+        /// </summary>
+        Disabled = 3
     }
 
     /// <summary>

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using TELTATRO.CloudApiKit.Enums;
 using TELTATRO.CloudApiKit.Interfaces;
-using TELTATRO.CloudApiKit.Models.License;
-using TELTATRO.CloudApiKit.Models.Project;
-using TELTATRO.CloudApiKit.Models.Team;
+using TELTATRO.CloudKit.Models.License;
+using TELTATRO.CloudKit.Models.Project;
 using TELTATRO.CoreKit;
 
 namespace TELTATRO.CloudKit.Models

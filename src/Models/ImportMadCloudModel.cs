@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
 using TELTATRO.CloudApiKit.Interfaces;
-using TELTATRO.CloudApiKit.Models.Identity;
-using TELTATRO.CloudApiKit.Models.License;
-using TELTATRO.CloudApiKit.Models.Project;
+using TELTATRO.CloudKit.Models.Identity;
+using TELTATRO.CloudKit.Models.License;
+using TELTATRO.CloudKit.Models.Project;
 using TELTATRO.CoreKit;
 
 namespace TELTATRO.CloudKit.Models

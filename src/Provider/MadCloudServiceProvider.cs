@@ -1,6 +1,4 @@
-using TELTATRO.CloudApiKit.Extensions.ViewModels;
 using TELTATRO.CloudApiKit.Interfaces;
-using TELTATRO.CloudApiKit.ViewModels;
 using TELTATRO.CoreKit;
 
 namespace TELTATRO.CloudKit.Provider

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using TELTATRO.CloudKit.Domain.Messaging;
 using TELTATRO.CloudKit.Domain.Projects;
-using TELTATRO.CloudKit.Domain.Settings;
 
 namespace TELTATRO.CloudKit.Domain.Licenses
 {

@@ -25,6 +25,11 @@ namespace TELTATRO.CloudKit.Domain.Licenses
         /// <summary>
         /// Invited users also count as seats.
         /// </summary>
-        [Description("Invited")] Invite = 2
+        [Description("Invited")] Invite = 2,
+
+        /// <summary>
+        /// Shut out of the license; the only status LicenseUserModel.IsActive treats as inactive.
+        /// </summary>
+        [Description("Banned")] Banned = 3
     }
 }

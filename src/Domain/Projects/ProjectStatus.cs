@@ -14,6 +14,7 @@ namespace TELTATRO.CloudKit.Domain.Projects
         /// </summary>
         Archived = 0,
         Activated = 1,
-        Locked = 2
+        Locked = 2,
+        Completed = 3
     }
 }

@@ -7,7 +7,7 @@ namespace TELTATRO.CloudKit.Domain.SourceControl
     {
         public string Title { get; set; }
 
-        public string PublicKey { get; set; }
+        public string Key { get; set; }
 
         public string PrivateKey { get; set; }
     }

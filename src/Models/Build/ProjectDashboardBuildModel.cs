@@ -2,7 +2,6 @@
 
 using System;
 using TELTATRO.CloudKit.Models.Identity;
-using Task = TELTATRO.CloudKit.Models.Tasks.TaskModel;
 
 #endregion
 

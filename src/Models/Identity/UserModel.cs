@@ -21,6 +21,7 @@ namespace TELTATRO.CloudKit.Models.Identity
         
         public string Email { get; set; }
         public AvatarModel Avatar { get; set; }
+        public byte[] AvatarImage { get; set; }
         public string Biography { get; set; }
         public string Location { get; set; }
         public string Title { get; set; }
@@ -31,6 +32,8 @@ namespace TELTATRO.CloudKit.Models.Identity
         public IList<IdentityUserRole> Roles { get; set; }
 
         public IList<PhoneNumberModel> PhoneNumbers { get; set; }
+
+        public List<string> CentralRoles { get; set; }
 
         public MadCloudClient Client { get; set; }
 
@@ -61,12 +64,19 @@ namespace TELTATRO.CloudKit.Models.Identity
             return UserName;
         }
 
+        private string mInitials;
+
         /// <summary>
-        /// "Ann Lee" gives "AL"; "Ann" with no last name gives "AN"; with no first name, "bob"
-        /// gives "BO". Throws when FirstName is empty and UserName is null.
+        /// The value set, if any; otherwise "Ann Lee" gives "AL"; "Ann" with no last name gives
+        /// "AN"; with no first name, "bob" gives "BO". Throws when nothing was set, FirstName is
+        /// empty and UserName is null.
         /// </summary>
         [JsonIgnore]
-        public string Initials => string.IsNullOrEmpty(FirstName) ? UserName.Substring(0, Math.Min(2, UserName.Length)).ToUpper() : string.IsNullOrEmpty(LastName) ? FirstName.Substring(0, Math.Min(2, FirstName.Length)).ToUpper() : $"{FirstName[0]}{LastName[0]}".ToUpper();
+        public string Initials
+        {
+            get => mInitials ?? (string.IsNullOrEmpty(FirstName) ? UserName.Substring(0, Math.Min(2, UserName.Length)).ToUpper() : string.IsNullOrEmpty(LastName) ? FirstName.Substring(0, Math.Min(2, FirstName.Length)).ToUpper() : $"{FirstName[0]}{LastName[0]}".ToUpper());
+            set => mInitials = value;
+        }
 
     }
 }

@@ -16,6 +16,7 @@ namespace TELTATRO.CloudKit.Models.License
         /// Only Banned counts as inactive; every other status is active.
         /// </summary>
         public bool IsActive => Status != LicenseUserStatus.Banned;
+        public bool IsDeleted { get; set; }
         public string HomeDashBoardSettings { get; set; }
 
         public IList<LicenseUserProjectBookmarkModel> ProjectsBookmarks { get; set; }

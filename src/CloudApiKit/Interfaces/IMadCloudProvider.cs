@@ -1,0 +1,9 @@
+namespace TELTATRO.CloudApiKit.Interfaces
+{
+    /// <summary>
+    /// A cloud controller the host resolves from its container.
+    /// </summary>
+    public interface IMadCloudProvider
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace TELTATRO.CloudApiKit.Models.SourceControl
+{
+    /// <summary>
+    /// A repository file the collaboration call returns.
+    /// </summary>
+    public class GitLabRepositoryFileModel
+    {
+    }
+}
