@@ -5,17 +5,11 @@ using System.Linq;
 
 namespace TELTATRO.CoreKit
 {
-    /// <summary>
-    /// How a Url parses its text; only the default exists here.
-    /// </summary>
     public enum UrlParseOptions
     {
         Empty
     }
 
-    /// <summary>
-    /// A local path or a URL.
-    /// </summary>
     public interface IUrl
     {
         string Scheme { get; }
@@ -70,9 +64,6 @@ namespace TELTATRO.CoreKit
         {
         }
 
-        /// <summary>
-        /// The user's home folder.
-        /// </summary>
         public static IUrl UserProfilePath => new Url(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile)).AsFolder();
 
         public string Scheme => mUri?.Scheme ?? "file";
@@ -171,9 +162,6 @@ namespace TELTATRO.CoreKit
         }
     }
 
-    /// <summary>
-    /// Names the file or project an editor event is about.
-    /// </summary>
     public class UrlEventArgs : EventArgs
     {
         public UrlEventArgs(IUrl url)

@@ -5,9 +5,6 @@ using System.Text.RegularExpressions;
 
 namespace TELTATRO.CoreKit
 {
-    /// <summary>
-    /// A list of urls, such as the files a publisher sends.
-    /// </summary>
     public class UrlList : List<Url>
     {
         public UrlList()
@@ -36,9 +33,6 @@ namespace TELTATRO.CoreKit
         }
     }
 
-    /// <summary>
-    /// Urls mapped to whatever the host keeps for them.
-    /// </summary>
     public class UrlDictionary : Dictionary<Url, object>
     {
         public bool Contains(Url url) => url != null && ContainsKey(url);
