@@ -133,12 +133,16 @@ namespace TELTATRO.CloudServer
             return Done();
         }
 
+        /// <summary>
+        /// A target comes with its type loaded (the kit reads it); the stand-in keeps no target
+        /// types, so every target answers as HTML.
+        /// </summary>
         private Build NewBuild(int projectId, int? targetId, CloudUser user)
         {
             var b = new Build { Id = NextId(), ProjectId = projectId };
             b.Model = JObject.FromObject(new
             {
-                b.Id, ProjectId = projectId, OutputTarget = targetId == null ? null : new { Id = targetId }, IsDefault = false,
+                b.Id, ProjectId = projectId, OutputTarget = targetId == null ? null : new { Id = targetId, OutputTargetType = new { OutputType = "HTML" } }, IsDefault = false,
                 AzureStorageSize = 0L, CreatedOn = DateTime.UtcNow, CreatedByUserId = user.Id
             });
             mBuilds[b.Id] = b;
@@ -154,8 +158,8 @@ namespace TELTATRO.CloudServer
         }
 
         /// <summary>
-        /// Makes (or reuses, with buildId) a build and its blob container, and answers a container
-        /// SAS for two hours.
+        /// Makes (or reuses, with buildId) a build and its blob container, named anew since the
+        /// emulator outlives the stand-in, and answers a container SAS for two hours.
         /// </summary>
         private Reply SasToken(Call c)
         {
@@ -179,7 +183,7 @@ namespace TELTATRO.CloudServer
                 b = NewBuild(p.Id, null, c.User);
             }
 
-            var container = mBlobs.GetContainerReference(b.Container ?? (b.Container = "build-" + b.Id));
+            var container = mBlobs.GetContainerReference(b.Container ?? (b.Container = $"build-{b.Id}-{Guid.NewGuid():N}"));
             container.CreateIfNotExists();
             var sas = container.GetSharedAccessSignature(new SharedAccessBlobPolicy
             {
@@ -230,6 +234,20 @@ namespace TELTATRO.CloudServer
             }
 
             return Done();
+        }
+
+        /// <summary>
+        /// A copy of the build as kept here, with the Progress and Result it was sent and its
+        /// Container (test-only).
+        /// </summary>
+        public JObject GetBuildModel(int buildId)
+        {
+            lock (mLock)
+            {
+                var model = (JObject)mBuilds[buildId].Model.DeepClone();
+                model["Container"] = mBuilds[buildId].Container;
+                return model;
+            }
         }
 
         private sealed class Build

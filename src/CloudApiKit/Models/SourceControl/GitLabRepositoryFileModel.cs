@@ -5,5 +5,9 @@ namespace TELTATRO.CloudApiKit.Models.SourceControl
     /// </summary>
     public class GitLabRepositoryFileModel
     {
+        /// <summary>
+        /// The file's bytes in base64.
+        /// </summary>
+        public string Content { get; set; }
     }
 }
