@@ -30,7 +30,7 @@ namespace TELTATRO.CloudServer
         internal string GitToken { get; set; }
         internal int GitTokenId { get; set; }
         internal DateTime CreatedOn { get; set; }
-        internal Dictionary<string, string> SshKeys { get; } = new Dictionary<string, string>();
+        public Dictionary<string, string> SshKeys { get; } = new Dictionary<string, string>();
         internal string Email => UserName.Contains("@") ? UserName : UserName + "@localhost";
     }
 
