@@ -150,7 +150,7 @@ namespace TELTATRO.CloudKit
         public ServerLocation SelectedServerSubdomain
         {
             get { return this.mSelectedServerSubdomain; }
-            set { this.mSelectedServerSubdomain = value ?? new ServerLocation(); }
+            set { this.mSelectedServerSubdomain = value; }
         }
 
         /// <summary>
