@@ -70,8 +70,6 @@ namespace TELTATRO.CoreKit
 
         public static TorbeTraContainer Shared { get; set; }
 
-        public T Resolve<T>() => mContainer.GetInstance<T>();
-
         public T Resolve<T>(string name) => mContainer.GetInstance<T>(name);
     }
 
