@@ -28,6 +28,13 @@ namespace TELTATRO.Example
 
             var container = Wire(args[0], Console.In, Console.Out);
             var controller = (MadCloudController)container.GetInstance<IMadCloudProvider>("Console");
+            // A stored session of another user is signed out, so the run acts as the named user.
+            controller.Initialize(args[0]);
+            if (controller.IsLoggedIn && controller.GetCurrentUserModel().UserName != args[1])
+            {
+                controller.LogoutAsync().Wait();
+            }
+
             if (args.Length >= 6 && args[3] == "publish")
             {
                 return PublishAsync(args[0], args[1], args[2], args[4], int.Parse(args[5]), Console.Out).Result;
@@ -86,6 +93,12 @@ namespace TELTATRO.Example
         /// </summary>
         public static async Task<int> PublishAsync(string apiUrl, string user, string password, string folder, int projectId, TextWriter output)
         {
+            if (!Directory.Exists(folder))
+            {
+                output.WriteLine($"Publish failed: no folder {folder}");
+                return 1;
+            }
+
             var top = new Url(Path.GetFullPath(folder)).ToFolder();
             var files = Directory.GetFiles(top.ToFileSystemPath(), "*", SearchOption.AllDirectories).Select(f => new Url(f));
             var target = new CatapultTargetFile

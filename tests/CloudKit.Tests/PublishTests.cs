@@ -7,6 +7,7 @@ using Microsoft.WindowsAzure.Storage.Blob;
 using TELTATRO.CatapultProjectKit;
 using TELTATRO.CloudApiKit.Interfaces;
 using TELTATRO.CoreKit;
+using TELTATRO.Example;
 using TELTATRO.PublishingKit;
 using Xunit;
 
@@ -124,6 +125,19 @@ namespace TELTATRO.CloudKit.Tests
             var missing = new Url(Path.Combine(transporter.SourceFolder.ToFileSystemPath(), "Gone.htm"));
             Assert.IsType<FileNotFoundException>(await transporter.UploadFileAsync(missing, transporter.TargetFolder.AddFile("Gone.htm")));
             Assert.Equal("Failed", (string)mCloud.Server.GetBuildModel(id)["Result"]);
+        }
+
+        /// <summary>
+        /// The example host refuses an output folder that does not exist, and uploads nothing from
+        /// the folder above it.
+        /// </summary>
+        [Fact]
+        public async Task ExamplePublishRefusesMissingFolder()
+        {
+            var output = new StringWriter();
+            var missing = Path.Combine(Output("Default.htm"), "site-typo");
+            Assert.Equal(1, await Program.PublishAsync(mCloud.ApiUrl, "alice", "secret", missing, await NewProjectAsync(), output));
+            Assert.DoesNotContain("Uploaded", output.ToString());
         }
 
         private async Task<int> NewProjectAsync()
