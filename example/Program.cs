@@ -28,13 +28,6 @@ namespace TELTATRO.Example
 
             var container = Wire(args[0], Console.In, Console.Out);
             var controller = (MadCloudController)container.GetInstance<IMadCloudProvider>("Console");
-            // A stored session of another user is signed out, so the run acts as the named user.
-            controller.Initialize(args[0]);
-            if (controller.IsLoggedIn && controller.GetCurrentUserModel().UserName != args[1])
-            {
-                controller.LogoutAsync().Wait();
-            }
-
             if (args.Length >= 6 && args[3] == "publish")
             {
                 return PublishAsync(args[0], args[1], args[2], args[4], int.Parse(args[5]), Console.Out).Result;
@@ -62,7 +55,22 @@ namespace TELTATRO.Example
 
         public static async Task<int> SignInAsync(MadCloudController controller, string apiUrl, string user, string password, TextWriter output)
         {
-            controller.Initialize(apiUrl);
+            try
+            {
+                controller.Initialize(apiUrl);
+            }
+            catch (Exception e)
+            {
+                output.WriteLine($"Sign-in failed: {e.Message}");
+                return 1;
+            }
+
+            // A stored session of another user is signed out, so the run acts as the named user.
+            if (controller.IsLoggedIn && controller.GetCurrentUserModel().UserName != user)
+            {
+                await controller.LogoutAsync();
+            }
+
             if (!controller.IsLoggedIn)
             {
                 var login = await controller.LoginAsync(user, password);
@@ -115,6 +123,14 @@ namespace TELTATRO.Example
             var transporter = new CentralFileTransporter { Publisher = publisher, SourceFolder = top };
             try
             {
+                // As in SignInAsync: a stored session of another user is signed out first.
+                var controller = (MadCloudController)TorbeTraContainer.Shared.Resolve<IMadCloudProvider>("Console");
+                controller.Initialize(apiUrl);
+                if (controller.IsLoggedIn && controller.GetCurrentUserModel().UserName != user)
+                {
+                    await controller.LogoutAsync();
+                }
+
                 await transporter.InitializeAsync(user, password);
                 await transporter.BeginSendAsync();
                 transporter.PreprocessFiles(publisher.Files, null);
