@@ -500,14 +500,11 @@ namespace TELTATRO.CloudKit
         {
             var result = await ReportCompletionAsync(PublishResult.Success);
 
-            // Cleanup of the base class runs only when completion reporting failed; on success or
-            // with no report it returns early.
-            if (result == null || result.Succeeded)
+            // A failed completion report is logged; the base class close and cleanup run either way.
+            if (result != null && !result.Succeeded)
             {
-                return;
+                Publisher.ExecContext.LogWarning(S.Get(37, "Unable to complete publish cleanup tasks."), 102);
             }
-
-            Publisher.ExecContext.LogWarning(S.Get(37, "Unable to complete publish cleanup tasks."), 102);
 
             await base.CloseAsync();
         }

@@ -204,7 +204,7 @@ namespace TELTATRO.CloudKit
                 using (var httpContent = new ByteArrayContent(byteArray))
                 using (var client = await CreateClientAsync(false))
                 {
-                    result = await PostMadCloudResultAsync<CloudAuthSession>(client, ApiPath + TokenApiBase, httpContent, true);
+                    result = await PostMadCloudResultAsync<CloudAuthSession>(client, ApiPath + TokenApiBase, httpContent, false);
                 }
 
                 // A failed or missing result clears any stored session. Only the first server
@@ -302,7 +302,7 @@ namespace TELTATRO.CloudKit
 
             // A dialog result whose Success is null counts as a failed login. Any returned session
             // is still stored even when Success is false.
-            return result.Success ?? false;
+            return result?.Success ?? false;
         }
 
         public bool Login()
@@ -332,7 +332,7 @@ namespace TELTATRO.CloudKit
                 }
             }).Wait();
 
-            return result.Success ?? false;
+            return result?.Success ?? false;
         }
 
         private async Task UpdateAuthSessionAsync(CloudLoginResult loginResult)
@@ -467,7 +467,7 @@ namespace TELTATRO.CloudKit
                 return null;
             }
 
-            var path = GetApiPath(GitApiBase) + $"/projects/{projectId}/branches/{branch}/unprotect";
+            var path = GetApiPath(GitApiBase) + $"/projects/{projectId}/branches/{Uri.EscapeDataString(branch)}/unprotect";
             return await GetAsync<BranchModel>(_httpClient, path);
         }
         
@@ -1354,7 +1354,8 @@ namespace TELTATRO.CloudKit
                 return null;
             }
 
-            var result = await response.Content.ReadAsStreamAsync();
+            // Copied, so the stream stays readable after the response is disposed.
+            var result = new MemoryStream(await response.Content.ReadAsByteArrayAsync());
             return result;
         }
 

@@ -276,7 +276,7 @@ namespace TELTATRO.CloudKit
                         if (mModel.User == null)
                         {
                             // The login may have occurred thru the desktop.
-                            this.GetCurrentUserModel();
+                            this.RefreshUserAsync().Wait();
                         }
 
                         // glpm may be null; then the credentials are still supplied to the
@@ -1233,7 +1233,7 @@ namespace TELTATRO.CloudKit
                     this.ClearProject();
 
                     // clear central id from project model not during the initial checkout for clone from repository.
-                    if (project.ContentCentralId.HasValue)
+                    if (project?.ContentCentralId != null)
                     {
                         project.ContentCentralId = null;
                     }
@@ -1482,7 +1482,10 @@ namespace TELTATRO.CloudKit
                     gitProvider.Push(MadCloudConstants.TorbeTraCentralRemoteName);
 
                     // Release protection from default branch, so assigned users can push..
-                    await mClient.UnprotectBranch(gitProject.Id, "master");
+                    if (gitProject != null)
+                    {
+                        await mClient.UnprotectBranch(gitProject.Id, "master");
+                    }
                 }
 
                 // Event up to mcc msg handler on central bind for msg support... implements ITorbeTraCentralBindProvider.
@@ -1780,7 +1783,7 @@ namespace TELTATRO.CloudKit
             }
 
             // only update project info if not provided and changed values differ
-            if (project?.ContentCentralId == null || (mModel.ProjectDashboard != null && mModel.ProjectDashboard.Id != project.ContentCentralId.Value))
+            if (project?.ContentCentralId == null || mModel.ProjectDashboard?.Id != project.ContentCentralId.Value)
             {
                 await LookupProject(project?.ContentCentralId);
             }
@@ -1788,6 +1791,7 @@ namespace TELTATRO.CloudKit
 
         public void Dispose()
         {
+            mModel.UserChanged -= OnUserChanged;
         }
     }
 }

@@ -177,8 +177,7 @@ namespace TELTATRO.CloudKit
             }
 
             var result = await this.mClient.CloseReview(review.Id);
-            // result is not checked for null before Succeeded is read.
-            if (result.Succeeded)
+            if (result?.Succeeded == true)
             {
                 this.RemoveTopicFromReviewMap(review);
             }

@@ -12,8 +12,8 @@ namespace TELTATRO.CloudKit
         public static string GetDefaultExtension(this string mimeType)
         {
             // A null or unregistered MIME type leaves key null, so the chain falls through to
-            // "invalid"; the key is never disposed.
-            RegistryKey key = Registry.ClassesRoot.OpenSubKey(string.Format(@"MIME\Database\Content Type\{0}", mimeType), false);
+            // "invalid"; the key is disposed on return.
+            using RegistryKey key = Registry.ClassesRoot.OpenSubKey(string.Format(@"MIME\Database\Content Type\{0}", mimeType), false);
             object value = key?.GetValue("Extension", null);
             return value?.ToString() ?? "invalid";
         }
@@ -32,7 +32,7 @@ namespace TELTATRO.CloudKit
                 extension = "." + extension;
             }
 
-            RegistryKey key = Registry.ClassesRoot.OpenSubKey(extension, false);
+            using RegistryKey key = Registry.ClassesRoot.OpenSubKey(extension, false);
             // Returns "unknown" when the extension key or its Content Type value is absent.
             object value = key?.GetValue("Content Type", null);
             return value?.ToString() ?? "unknown";

@@ -154,6 +154,17 @@ namespace TELTATRO.CloudKit.Tests
             safe.LookupCredential(url, folder, out var user, out var password);
             Assert.Equal("alice", user);
             Assert.Equal(git.Password, password);
+
+            // Over SSH with no user loaded, SaveAuthentication loads it and uploads a new key.
+            var keys = new RsaKeyProvider("alice".GetHashCode().ToString());
+            var before = keys.PublicKey;
+            git.RemoveRemote(Central);
+            git.AddRemote("ssh://git@127.0.0.1/auth.git", Central);
+            controller.MadCloudModel.Project = project;
+            controller.MadCloudModel.User = null;
+            controller.SaveAuthentication(project.BaseUrl);
+            Assert.NotEqual(before, keys.PublicKey);
+            Assert.Equal(keys.PublicKey, mCloud.Alice.SshKeys[LicenseController.MachineFingerprint]);
         }
 
         [Fact]

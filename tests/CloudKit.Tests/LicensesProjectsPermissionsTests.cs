@@ -96,12 +96,20 @@ namespace TELTATRO.CloudKit.Tests
             var head = ((IDistributedProvider)local.SourceControlProvider).LastCommitId(null);
             Assert.NotNull(await controller.GetCommitAsync(id, head));
             Assert.NotEmpty(await controller.GetBinaryDataAsync($"{mCloud.ApiUrl}/api/projects/{id}"));
+            using (var stream = await Client.GetStreamAsync($"{mCloud.ApiUrl}/api/projects/{id}"))
+            {
+                Assert.Equal('{', stream.ReadByte());
+            }
 
             // An unknown project id finds nothing and clears what the last lookup loaded.
             await controller.LookupProject(999999);
             Assert.Null(controller.MadCloudModel.ProjectDashboard);
             Assert.Null(controller.MadCloudModel.SelectedProjectInfoCollection);
             Assert.Null(await controller.GetProjectDashboard(999999));
+
+            // With no dashboard loaded, the bound project's is looked up.
+            await controller.SetProjectInfoAsync(local);
+            Assert.Equal(id, controller.MadCloudModel.ProjectDashboard.Id);
             Assert.Null(await controller.GetCommitAsync(id, new string('0', 40)));
         }
 

@@ -103,6 +103,10 @@ namespace TELTATRO.CloudKit.Tests
             Assert.True(controller.IsFileUpForReview(Topic1, "master"));
             (await controller.UpdateReviewStatus(review, ReviewFileStatuses.Completed)).Dispose();
             Assert.False(controller.IsFileUpForReview(Topic1, "dev"));
+
+            // Signed out, the client gives no result to close the review with.
+            await controller.LogoutAsync();
+            Assert.Null(await controller.CloseReviewFile(review));
         }
 
         [Fact]

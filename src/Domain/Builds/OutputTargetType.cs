@@ -183,7 +183,7 @@ namespace TELTATRO.CloudKit.Domain
         /// <summary>
         /// The EPUB output extension
         /// </summary>
-        public const string EPUB = ".pdf";
+        public const string EPUB = ".epub";
 
         /// <summary>
         /// The HTML Help output extension.

@@ -10,7 +10,7 @@ namespace TELTATRO.CloudKit.Domain.SourceControl
     public enum ErrorCodes
     {
         Success = 0,
-        Failed = 404,
+        Failed = 1,
         Unauthorized = 400,
         Undefined = 401,
         Denied = 403,

@@ -1,7 +1,7 @@
 namespace TELTATRO.CloudKit.Models.Task
 {
     using TELTATRO.CloudKit.Domain;
-    using TaskStatus = System.Threading.Tasks.TaskStatus;
+    using TaskStatus = TELTATRO.CloudKit.Domain.TaskStatus;
 
     /// <summary>
     /// View model for changing milestones
