@@ -14,7 +14,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Jobs 5 to 7: bind a local project, import and clone a cloud project, read the cloud project
+    /// Binding a local project, importing and cloning a cloud project, reading the cloud project
     /// file, through git and the stand-in's repositories.
     /// </summary>
     public class BindImportTests : IClassFixture<CloudFixture>

@@ -14,7 +14,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Job 10: builds through MadCloudClient as the registry makes it.
+    /// Builds through MadCloudClient as the registry makes it.
     /// </summary>
     public class BuildTests : IClassFixture<CloudFixture>
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Job 12: the editor's events on MadCloudGuiController and the registry's wiring.
+    /// The editor's events on MadCloudGuiController and the registry's wiring.
     /// </summary>
     public class EditorEventsTests : IClassFixture<CloudFixture>
     {
@@ -47,7 +47,7 @@ namespace TELTATRO.CloudKit.Tests
         [Fact]
         public async Task OpeningAProjectFileLooksItUpAndClosingClearsIt()
         {
-            var controller = mCloud.SignIn("alice");
+            mCloud.SignIn("alice");
             var client = mCloud.Container.GetInstance<IMadCloudClient>();
             var project = await client.CreateProject("Events", "", mCloud.Alice.LicenseId);
             var gui = (MadCloudGuiController)mCloud.Container.GetInstance<IMadCloudProvider>();

@@ -17,7 +17,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Jobs 2 to 4: licenses and storage, projects, and the push/pull permission checks, through
+    /// Licenses and storage, projects, and the push/pull permission checks, through
     /// the "Console" controller and client as the registry joins them.
     /// </summary>
     public class LicensesProjectsPermissionsTests : IClassFixture<CloudFixture>
@@ -49,7 +49,7 @@ namespace TELTATRO.CloudKit.Tests
             Assert.Equal(item.Size, storage.UsedStorageSpace);
             Assert.Equal(owner.Id, Assert.Single(await controller.GetLicenseUsers(license)).Id);
 
-            mCloud.Server.SetLicenseStatus(license, 1);
+            mCloud.Server.SetLicenseStatus(license, (int)LicenseActivationType.Active);
             await Client.RefreshLicenseStatus();
             Assert.Equal(LicenseActivationType.Active, controller.MadCloudModel.License.LicenseActivationStatus);
             Assert.Equal(license, Assert.Single(await controller.GetActiveUserLicenses()).Id);
@@ -119,7 +119,7 @@ namespace TELTATRO.CloudKit.Tests
             var controller = SignInNewUser(out var user);
             var id = (await Client.CreateProject("Allowed", null, user.LicenseId)).Id;
             await OpenLocalProjectAsync(id);
-            mCloud.Server.SetLicenseStatus(user.LicenseId, 1);
+            mCloud.Server.SetLicenseStatus(user.LicenseId, (int)LicenseActivationType.Active);
 
             Assert.Equal(CloudPermissionStatus.Allowed, controller.CanPushToRemote(null, id));
             Assert.Equal(CloudPermissionStatus.Allowed, controller.CanPullFromRemote(null, id));
@@ -135,7 +135,7 @@ namespace TELTATRO.CloudKit.Tests
             // Unpaid: the project's license is not among the active ones.
             Assert.Equal(CloudPermissionStatus.Expired, controller.CanPullFromRemote(null, id));
 
-            mCloud.Server.SetLicenseStatus(user.LicenseId, 1);
+            mCloud.Server.SetLicenseStatus(user.LicenseId, (int)LicenseActivationType.Active);
             mCloud.Server.SetLicensePermissions(user.UserName, user.LicenseId);
             Assert.Equal(CloudPermissionStatus.Forbidden, controller.CanPushToRemote(null, id));
 
@@ -150,16 +150,16 @@ namespace TELTATRO.CloudKit.Tests
             var controller = SignInNewUser(out var user);
             var id = (await Client.CreateProject("Status", null, user.LicenseId)).Id;
             await OpenLocalProjectAsync(id);
-            mCloud.Server.SetLicenseStatus(user.LicenseId, 1);
+            mCloud.Server.SetLicenseStatus(user.LicenseId, (int)LicenseActivationType.Active);
 
-            mCloud.Server.SetProjectStatus(id, 3);
+            mCloud.Server.SetProjectStatus(id, (int)ProjectStatus.Completed);
             Assert.Equal(CloudPermissionStatus.ProjectComplete, controller.CanPushToRemote(null, id));
             Assert.Equal(CloudPermissionStatus.Allowed, controller.CanPullFromRemote(null, id));
-            mCloud.Server.SetProjectStatus(id, 0);
+            mCloud.Server.SetProjectStatus(id, (int)ProjectStatus.Archived);
             Assert.Equal(CloudPermissionStatus.ProjectArchived, controller.CanPushToRemote(null, id));
 
             // Another user, not assigned to the project.
-            mCloud.Server.SetProjectStatus(id, 1);
+            mCloud.Server.SetProjectStatus(id, (int)ProjectStatus.Activated);
             controller = mCloud.SignIn("bob");
             await OpenLocalProjectAsync(id);
             Assert.Equal(CloudPermissionStatus.UserNotAssignedToProject, controller.CanPullFromRemote(null, id));
@@ -173,7 +173,7 @@ namespace TELTATRO.CloudKit.Tests
             var id = (await Client.CreateProject("Room", null, license)).Id;
             await Client.CreateProject("Neighbour", null, license);
             var local = await OpenLocalProjectAsync(id);
-            mCloud.Server.SetLicenseStatus(license, 1);
+            mCloud.Server.SetLicenseStatus(license, (int)LicenseActivationType.Active);
             var used = (await controller.GetStorageInfoForLicense(license)).UsedStorageSpace;
             var room = used - (await controller.GetStorageInfoForProject(license, id)).Size + local.GetProjectSize();
 

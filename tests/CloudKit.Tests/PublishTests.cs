@@ -14,7 +14,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Job 11: publish build output to the blob emulator through CentralFileTransporter, with
+    /// Publishing build output to the blob emulator through CentralFileTransporter, with
     /// progress, online cancel and abort, retries and completion.
     /// </summary>
     public class PublishTests : IClassFixture<CloudFixture>

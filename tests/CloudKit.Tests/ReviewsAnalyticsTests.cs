@@ -14,7 +14,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Jobs 8 and 9: reviews and analytics keys through the controller as the registry makes it.
+    /// Reviews and analytics keys through the controller as the registry makes it.
     /// </summary>
     public class ReviewsAnalyticsTests : IClassFixture<CloudFixture>
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// The key pair the bind and import jobs upload: an OpenSSH public key line and its PEM private key.
+    /// The key pair that binding and importing upload: an OpenSSH public key line and its PEM private key.
     /// </summary>
     public class RsaKeyProviderTests
     {

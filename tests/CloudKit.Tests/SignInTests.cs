@@ -6,7 +6,7 @@ using Xunit;
 namespace TELTATRO.CloudKit.Tests
 {
     /// <summary>
-    /// Job 1: sign in and out through the controller and client as the registry joins them.
+    /// Signing in and out through the controller and client as the registry joins them.
     /// </summary>
     public class SignInTests : IClassFixture<CloudFixture>
     {
@@ -69,7 +69,7 @@ namespace TELTATRO.CloudKit.Tests
         public async Task DisabledLicenseSignsTheUserOut()
         {
             var controller = mCloud.SignIn("alice");
-            mCloud.Server.SetLicenseStatus(mCloud.Alice.LicenseId, 3);
+            mCloud.Server.SetLicenseStatus(mCloud.Alice.LicenseId, (int)LicenseActivationType.Disabled);
             try
             {
                 await controller.RefreshUserAsync();
@@ -79,7 +79,7 @@ namespace TELTATRO.CloudKit.Tests
             }
             finally
             {
-                mCloud.Server.SetLicenseStatus(mCloud.Alice.LicenseId, 2);
+                mCloud.Server.SetLicenseStatus(mCloud.Alice.LicenseId, (int)LicenseActivationType.Inactive);
             }
         }
 
