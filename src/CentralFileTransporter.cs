@@ -100,8 +100,7 @@ namespace TELTATRO.CloudKit
             if (target is CatapultTargetFile targetTargetFile)
             {
                 CatapultProject? project = targetTargetFile.Project;
-                var ioc = TorbeTraContainer.Shared.Resolve<IMadCloudProvider>("Console");
-                controller = ioc as MadCloudConsoleController;
+                controller = TorbeTraContainer.Shared.Resolve<IMadCloudProvider>("Console") as MadCloudConsoleController;
                 var apiUrl = !string.IsNullOrEmpty(Publisher.CentralApiUrl) ? Publisher.CentralApiUrl : controller.MadCloudModel.SelectedServerSubdomain.ApiPath;
 
                 if (string.IsNullOrEmpty(apiUrl))
@@ -653,7 +652,7 @@ namespace TELTATRO.CloudKit
 
                     // Blobs go under a folder named after the build ID, and under the container
                     // name first when the service uses a shared root container.
-                    TargetFolder = (IUrl)new Url($"{_buildId}", default(UrlParseOptions), UriKind.RelativeOrAbsolute);
+                    TargetFolder = new Url($"{_buildId}", default(UrlParseOptions), UriKind.RelativeOrAbsolute);
 
                     if (_hasCommonRootContainer)
                     {

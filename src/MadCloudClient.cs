@@ -309,8 +309,7 @@ namespace TELTATRO.CloudKit
         {
             // The async work runs through Task.Run so that blocking on Result does not wait on the
             // caller's synchronization context.
-            var canCheckTokenTask = Task.Run(async () => await CanCheckSessionTokenAsync()).Result;
-            if (canCheckTokenTask)
+            if (Task.Run(async () => await CanCheckSessionTokenAsync()).Result)
             {
                 return true;
             }
@@ -1161,8 +1160,7 @@ namespace TELTATRO.CloudKit
                 }
             }
 
-            var requestUrl = finalUrl.ToString();
-            return await GetAsync<ReviewsPageModel>(_httpClient, requestUrl);
+            return await GetAsync<ReviewsPageModel>(_httpClient, finalUrl.ToString());
         }
 
         public async Task<MadCloudResult<string>> CloseReview(int reviewId)
@@ -1355,8 +1353,7 @@ namespace TELTATRO.CloudKit
             }
 
             // Copied, so the stream stays readable after the response is disposed.
-            var result = new MemoryStream(await response.Content.ReadAsByteArrayAsync());
-            return result;
+            return new MemoryStream(await response.Content.ReadAsByteArrayAsync());
         }
 
         private async Task<byte[]> ParseByteArrayAsync(HttpResponseMessage response)
@@ -1366,8 +1363,7 @@ namespace TELTATRO.CloudKit
                 return null;
             }
 
-            var result = await response.Content.ReadAsByteArrayAsync();
-            return result;
+            return await response.Content.ReadAsByteArrayAsync();
         }
 
         #endregion

@@ -153,9 +153,8 @@ namespace TELTATRO.CloudKit
             }
 
             // If session is expired or not authorized go ahead and login using password
-            var loginResult = await mClient.LoginAsync(username, password);
             // The tuple holds the success flag and, on failure, the error message from the client.
-            return loginResult;
+            return await mClient.LoginAsync(username, password);
         }
 
         /// <summary>
@@ -163,8 +162,7 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public virtual bool Login()
         {
-            bool result = mClient.Login();
-            return result;
+            return mClient.Login();
         }
 
         /// <summary>
@@ -298,7 +296,7 @@ namespace TELTATRO.CloudKit
                                 keyProvider.GenerateKeys();
 
                                 // generate SSH key and upload to cloud
-                                var result = this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey).Result;
+                                this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey).Wait();
                                 repo.SupplyCredential(repo.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
                                 if (glpm != null)
                                 {
@@ -594,8 +592,7 @@ namespace TELTATRO.CloudKit
 
         public async Task LookupProjectProperties(int projectId)
         {
-            var props = await mClient.GetProjectInfoCollection(projectId);
-            mModel.SelectedProjectInfoCollection = props;
+            mModel.SelectedProjectInfoCollection = await mClient.GetProjectInfoCollection(projectId);
         }
 
         /// <summary>
@@ -771,7 +768,7 @@ namespace TELTATRO.CloudKit
         {
             // Null categories leave the map null, which CheckPermissions treats as not yet loaded
             // and loads again.
-            var permissionCategories = await mClient.GetUserPermissionCategories() ?? null;
+            var permissionCategories = await mClient.GetUserPermissionCategories();
 
             // run the actual initialize in the async call.
             this.PermissionsMap = permissionCategories != null ? new ConcurrentDictionary<int, PermissionCategoryModel>(permissionCategories.ToDictionary(a => a.Id, a => a)) : null;
@@ -840,7 +837,7 @@ namespace TELTATRO.CloudKit
                             keyProvider.GenerateKeys();
 
                             // generate SSH key and upload to cloud
-                            var result = await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
+                            await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
 
                             if (glpm != null)
                             {
@@ -927,7 +924,7 @@ namespace TELTATRO.CloudKit
                 keyProvider.GenerateKeys();
 
                 // generate SSH key and upload to cloud
-                var result = await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
+                await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
 
                 if (projectModel != null)
                 {
@@ -994,7 +991,7 @@ namespace TELTATRO.CloudKit
                 keyProvider.GenerateKeys();
 
                 // generate SSH key and upload to cloud
-                var result = await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
+                await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
 
                 if (projectModel != null)
                 {

@@ -11,9 +11,7 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public async Task<AnalyticsKeyBaseModel> CreateAnalyticsKeyAsync(int licenseId, string name, string description)
         {
-            var result = await  mClient.CreateAnalyticsKeyAsync(licenseId, name, description);
-
-            return result;
+            return await mClient.CreateAnalyticsKeyAsync(licenseId, name, description);
         }
 
         /// <summary>
@@ -21,9 +19,7 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public async Task<AnalyticsKeyBaseModel> UpdateAnalyticsKeyAsync(int id, string newName, string description)
         {
-            var result = await mClient.UpdateAnalyticsKeyAsync(id, newName, description);
-
-            return result;
+            return await mClient.UpdateAnalyticsKeyAsync(id, newName, description);
         }
 
         /// <summary>
@@ -53,9 +49,7 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public async Task<AnalyticsKeyBaseModel> GetAnalyticsKeyByIdAsync(int id)
         {
-            var result = await mClient.GetAnalyticsKeyByIdAsync(id);
-
-            return result;
+            return await mClient.GetAnalyticsKeyByIdAsync(id);
         }
 
         /// <summary>
@@ -63,9 +57,7 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public async Task<AnalyticsKeyBaseModel> GetAnalyticsKeyByOutputKeyAsync(System.Guid outputKey)
         {
-            var result = await mClient.GetAnalyticsKeyByOutputKeyAsync(outputKey);
-
-            return result;
+            return await mClient.GetAnalyticsKeyByOutputKeyAsync(outputKey);
         }
 
         /// <summary>
@@ -73,9 +65,7 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public async Task<bool> DeleteAnalyticsKeyAsync(int id)
         {
-            var result = await mClient.DeleteAnalyticsKeyAsync(id);
-
-            return result;
+            return await mClient.DeleteAnalyticsKeyAsync(id);
         }
     }
 }

@@ -191,9 +191,7 @@ namespace TELTATRO.CloudKit
                 return null;
             }
 
-            var result = await this.mClient.DownloadReview(review.Id);
-
-            return result;
+            return await this.mClient.DownloadReview(review.Id);
         }
 
         public ReviewFileModel LoadReview(Url path)

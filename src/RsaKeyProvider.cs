@@ -77,8 +77,7 @@ namespace TELTATRO.CloudKit
         {
             var gen = new RsaKeyPairGenerator();
             gen.Init(new KeyGenerationParameters(new Org.BouncyCastle.Security.SecureRandom(), keySizeInBits));
-            var pair = gen.GenerateKeyPair();
-            return pair;
+            return gen.GenerateKeyPair();
         }
 
         /// <summary>

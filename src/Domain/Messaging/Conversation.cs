@@ -35,9 +35,8 @@ namespace TELTATRO.CloudKit.Domain.Messaging
         /// </summary>
         public override string ToString()
         {
-            var messageCount = Messages.Count;
             // First is by collection order, not by date.
-            return messageCount > 0 ? Messages.First().Body : base.ToString();
+            return Messages.Count > 0 ? Messages.First().Body : base.ToString();
         }
     }
 }

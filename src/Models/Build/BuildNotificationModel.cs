@@ -76,16 +76,11 @@ namespace TELTATRO.CloudKit.Models.Build
                     return string.Empty;
                 }
 
-                var str = string.Empty;
                 // LastIndexOf gives -1 when there is no backslash, so index becomes 0 and the
                 // whole Target is returned.
                 var index = Target.LastIndexOf("\\", StringComparison.Ordinal) + 1;
                 // A trailing backslash puts index at Length, so the result stays empty.
-                if (Target.Length > index)
-                {
-                    str = Target.Substring(index);
-                }
-                return str;
+                return Target.Length > index ? Target.Substring(index) : string.Empty;
             }
         }
 

@@ -135,7 +135,7 @@ namespace TELTATRO.AppKit
         /// </summary>
         public int? ContentCentralId
         {
-            get => int.TryParse(Get("ContentCentralId"), out var id) ? id : (int?)null;
+            get => int.TryParse(Get("ContentCentralId"), out var id) ? id : null;
             set => Set("ContentCentralId", value?.ToString());
         }
 
