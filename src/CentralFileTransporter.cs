@@ -97,9 +97,9 @@ namespace TELTATRO.CloudKit
         {
             var target = Publisher.Target as ICatapultTargetFile;
 
-            if (target is CatapultTargetFile targetTargetFile)
+            if (target is CatapultTargetFile targetFile)
             {
-                CatapultProject? project = targetTargetFile.Project;
+                CatapultProject? project = targetFile.Project;
                 controller = TorbeTraContainer.Shared.Resolve<IMadCloudProvider>("Console") as MadCloudConsoleController;
                 var apiUrl = !string.IsNullOrEmpty(Publisher.CentralApiUrl) ? Publisher.CentralApiUrl : controller.MadCloudModel.SelectedServerSubdomain.ApiPath;
 
@@ -131,7 +131,7 @@ namespace TELTATRO.CloudKit
                 }
 
                 _projectId = project.ContentCentralId.Value;
-                _targetName = targetTargetFile.Name;
+                _targetName = targetFile.Name;
             }
 
             // Runs whether or not the target is a Catapult target file.

@@ -640,7 +640,7 @@ namespace TELTATRO.CloudKit
             return await GetAsync<CloudList<BuildModel>>(_httpClient, path);
         }
 
-        public async Task<CloudList<BuildModel>> GetBuildsByProject(int projectId, string nextPathToken = null)
+        public async Task<CloudList<BuildModel>> GetBuildsByProject(int projectId, string nextPageToken = null)
         {
             if (!await IsSessionTokenAvailableAsync())
             {
@@ -1534,10 +1534,10 @@ namespace TELTATRO.CloudKit
         {
             // Without a selected server, no client is created, and ApiPath stays null until
             // Initialize(string) or a login sets it.
-            var serverSubdomain = _madCloudModel?.SelectedServerSubdomain?.ApiPath;
-            if (serverSubdomain != null)
+            var apiPath = _madCloudModel?.SelectedServerSubdomain?.ApiPath;
+            if (apiPath != null)
             {
-                Initialize(serverSubdomain);
+                Initialize(apiPath);
             }
         }
 

@@ -277,9 +277,9 @@ namespace TELTATRO.CloudKit
                             this.RefreshUserAsync().Wait();
                         }
 
-                        // glpm may be null; then the credentials are still supplied to the
+                        // gitProject may be null; then the credentials are still supplied to the
                         // repository but nothing is written to the password store.
-                        var glpm = mClient.GetGitProject(mModel.ProjectDashboard.Id).Result;
+                        var gitProject = mClient.GetGitProject(mModel.ProjectDashboard.Id).Result;
 
                         using (var repo = new GitProvider(ExecContext.IConsole as IResponder))
                         {
@@ -298,9 +298,9 @@ namespace TELTATRO.CloudKit
                                 // generate SSH key and upload to cloud
                                 this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey).Wait();
                                 repo.SupplyCredential(repo.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
-                                if (glpm != null)
+                                if (gitProject != null)
                                 {
-                                    SavePassword(working, new Url(glpm.SshUrlToRepo), keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
+                                    SavePassword(working, new Url(gitProject.SshUrlToRepo), keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
                                 }
                             }
                             else
@@ -308,12 +308,12 @@ namespace TELTATRO.CloudKit
                                 // Retrive token to use with git, using HTTPS
                                 var token = this.mClient.GetUserToken().Result;
 
-                                if (glpm != null)
+                                if (gitProject != null)
                                 {
                                     // And set the password manually.
-                                    repo.SupplyCredential(repo.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], glpm.Owner.Username, token.Token);
+                                    repo.SupplyCredential(repo.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], gitProject.Owner.Username, token.Token);
                                     // Store
-                                    SavePassword(working, new Url(glpm.HttpUrlToRepo), glpm.Owner.Username, token.Token);
+                                    SavePassword(working, new Url(gitProject.HttpUrlToRepo), gitProject.Owner.Username, token.Token);
                                 }
                             }
                         }
@@ -404,15 +404,15 @@ namespace TELTATRO.CloudKit
                     }
                 }
 
-                List<PermissionModel> pp = null;
-                List<PermissionModel> lp = null;
+                List<PermissionModel> projectPermissionList = null;
+                List<PermissionModel> licensePermissionList = null;
 
                 try
                 {
                     // based on the project, load in permissions.
-                    pp = await GetUserPermissionsForProject(mModel.ProjectDashboard.Id);
+                    projectPermissionList = await GetUserPermissionsForProject(mModel.ProjectDashboard.Id);
                     // load license permissions to make sure account is in good standing
-                    lp = await GetUserPermissionsForLicense(mModel.License.Id);
+                    licensePermissionList = await GetUserPermissionsForLicense(mModel.License.Id);
                 }
                 catch
                 {
@@ -424,14 +424,14 @@ namespace TELTATRO.CloudKit
                     await InitializeUserPermissionsMap();
                 }
 
-                if (pp != null)
+                if (projectPermissionList != null)
                 {
-                    projectPermissions.InitializeSet(pp, PermissionsMap);
+                    projectPermissions.InitializeSet(projectPermissionList, PermissionsMap);
                 }
 
-                if (lp != null)
+                if (licensePermissionList != null)
                 {
-                    licensePermissions.InitializeSet(lp, PermissionsMap);
+                    licensePermissions.InitializeSet(licensePermissionList, PermissionsMap);
                 }
             });
 
@@ -478,10 +478,10 @@ namespace TELTATRO.CloudKit
 
             // Either the license-level or the project-level permission is enough to allow the
             // claim.
-            var LP = licensePermissions.ContainsPermission(claimType);
-            var PP = projectPermissions.ContainsPermission(claimType);
+            var hasLicensePermission = licensePermissions.ContainsPermission(claimType);
+            var hasProjectPermission = projectPermissions.ContainsPermission(claimType);
 
-            if (LP || PP)
+            if (hasLicensePermission || hasProjectPermission)
             {
                 return CloudPermissionStatus.Allowed;
             }
@@ -632,22 +632,22 @@ namespace TELTATRO.CloudKit
         {
             var projects = new List<ProjectSimplifiedWithTeamAndUserModel>();
 
-            CloudList<ProjectSimplifiedWithTeamAndUserModel> latestOld = null;
+            CloudList<ProjectSimplifiedWithTeamAndUserModel> page = null;
 
             // Pages are fetched until the server returns no next-page link; the first request
             // passes an empty string.
             do
             {
-                string lastArchivedName = latestOld?.NextPageLink ?? string.Empty;
+                string nextPageToken = page?.NextPageLink ?? string.Empty;
 
-                latestOld = await this.mClient.GetProjectByUser(userId, licenseId, lastArchivedName);
+                page = await this.mClient.GetProjectByUser(userId, licenseId, nextPageToken);
 
-                if (latestOld != null && latestOld.Items != null)
+                if (page != null && page.Items != null)
                 {
-                    projects.AddRange(latestOld.Items);
+                    projects.AddRange(page.Items);
                 }
             }
-            while (latestOld != null && !string.IsNullOrEmpty(latestOld.NextPageLink));
+            while (page != null && !string.IsNullOrEmpty(page.NextPageLink));
 
             return projects;
         }
@@ -822,14 +822,14 @@ namespace TELTATRO.CloudKit
 
                 if (!dist.Remotes.ContainsKey(MadCloudConstants.TorbeTraCentralRemoteName) && id != null)
                 {
-                    var glpm = await mClient.GetGitProject(id.Value);
-                    if (glpm != null)
+                    var gitProject = await mClient.GetGitProject(id.Value);
+                    if (gitProject != null)
                     {
                         // The registry setting picks both the repository URL and the kind of
                         // credential that is stored.
                         var url = IsSshUrl
-                            ? new Url(glpm.SshUrlToRepo, UrlParseOptions.Empty, UriKind.RelativeOrAbsolute)
-                            : new Url(glpm.HttpUrlToRepo, UrlParseOptions.Empty, UriKind.RelativeOrAbsolute);
+                            ? new Url(gitProject.SshUrlToRepo, UrlParseOptions.Empty, UriKind.RelativeOrAbsolute)
+                            : new Url(gitProject.HttpUrlToRepo, UrlParseOptions.Empty, UriKind.RelativeOrAbsolute);
 
                         if (IsSshUrl)
                         {
@@ -839,7 +839,7 @@ namespace TELTATRO.CloudKit
                             // generate SSH key and upload to cloud
                             await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
 
-                            if (glpm != null)
+                            if (gitProject != null)
                             {
                                 SavePassword(prov.WorkingFolder, url, keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
                             }
@@ -848,7 +848,7 @@ namespace TELTATRO.CloudKit
                         {
                             // Retrive token to use with git, using HTTPS
                             var token = await this.mClient.GetUserToken();
-                            SavePassword(prov.WorkingFolder, url, glpm.Owner.Username, token.Token);
+                            SavePassword(prov.WorkingFolder, url, gitProject.Owner.Username, token.Token);
                         }
 
                         // Add and support password on the new remote
@@ -1148,7 +1148,7 @@ namespace TELTATRO.CloudKit
         /// Only CreateNewProject bindings do work; with ExistingProject the dialog runs with
         /// nothing to do and the status stays unbound.
         /// </summary>
-        public BindProjectStatus BindProject(IResponder responder, ISourceControlProject project, MadCloudModel MadCloudModel, Models.BindProjectModel createProjectModel)
+        public BindProjectStatus BindProject(IResponder responder, ISourceControlProject project, MadCloudModel madCloudModel, Models.BindProjectModel createProjectModel)
         {
             var status = new BindProjectStatus();
 
@@ -1222,7 +1222,7 @@ namespace TELTATRO.CloudKit
                 {
                     // user canceled binding, cleanup model
                     status.WasBound = false;
-                    var projectModel = MadCloudModel.ProjectDashboard;
+                    var projectModel = madCloudModel.ProjectDashboard;
                     if (projectModel != null)
                     {
                         CleanupProjectModel(projectModel.Id, project).Wait();
@@ -1372,9 +1372,9 @@ namespace TELTATRO.CloudKit
                     }
 
                     // Release protection from default branch, so assigned users can push..
-                    var defaultBranch = await mClient.GetGitProject(project.ContentCentralId.Value);
+                    var boundGitProject = await mClient.GetGitProject(project.ContentCentralId.Value);
                     // The default branch name is fixed as "master" here.
-                    await mClient.UnprotectBranch(defaultBranch.Id, "master");
+                    await mClient.UnprotectBranch(boundGitProject.Id, "master");
 
                     if (initRepo)
                     {
@@ -1420,27 +1420,27 @@ namespace TELTATRO.CloudKit
                 // Release source control..
                 project.PrepareForBind();
 
-                var UID = Guid.NewGuid().ToString();
+                var uid = Guid.NewGuid().ToString();
                 var gitIndex = project.BaseUrl.AddFile(".git");
                 var baseUrl = project.BaseUrl.Clone();
                 var name = "Git";
                 var excludes = project.ExcludeList;
 
-                var Provider = Application.Shared.TryLoadSourceControlProvider(UID, gitIndex, baseUrl, project.BaseUrl, name);
-                Provider.LocalCacheFolder = project.SourceControlLocalCacheFolder;
-                Provider.ExcludeFolders = excludes;
+                var provider = Application.Shared.TryLoadSourceControlProvider(uid, gitIndex, baseUrl, project.BaseUrl, name);
+                provider.LocalCacheFolder = project.SourceControlLocalCacheFolder;
+                provider.ExcludeFolders = excludes;
 
-                if (editor.AddSourceControlProvider(Provider))
+                if (editor.AddSourceControlProvider(provider))
                 {
-                    Provider.FileSetEvent += new FileSetEventHandler(editor.OnFileSetEvent1);
+                    provider.FileSetEvent += new FileSetEventHandler(editor.OnFileSetEvent1);
                 }
 
-                Provider.KeepCheckedOutAction = KeepCheckedOutActionType.Ignore;
+                provider.KeepCheckedOutAction = KeepCheckedOutActionType.Ignore;
 
                 // Set the Provider
-                var gitProvider = Provider as IDistributedProvider;
-                var loginProvider = Provider as ILoginProvider;
-                var certProvider = Provider as ICertificateProvider;
+                var gitProvider = provider as IDistributedProvider;
+                var loginProvider = provider as ILoginProvider;
+                var certProvider = provider as ICertificateProvider;
 
                 if (gitProvider != null && loginProvider != null)
                 {
@@ -1458,7 +1458,7 @@ namespace TELTATRO.CloudKit
                         await this.mClient.SaveSshKey(mModel.User.Id, LicenseController.MachineFingerprint, keyProvider.PublicKey);
                         if (gitProject != null)
                         {
-                            SavePassword(Provider.WorkingFolder, gitProvider.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
+                            SavePassword(provider.WorkingFolder, gitProvider.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], keyProvider.PublicKeyPath, keyProvider.PrivateKeyPath);
                         }
 
                         // And set the password manually.
@@ -1471,7 +1471,7 @@ namespace TELTATRO.CloudKit
                         var token = await this.mClient.GetUserToken();
 
                         // Note: save what user is supplying.
-                        SavePassword(Provider.WorkingFolder, gitProvider.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], gitProject.Owner.Username, token.Token);
+                        SavePassword(provider.WorkingFolder, gitProvider.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], gitProject.Owner.Username, token.Token);
                         loginProvider.SupplyCredential(gitProvider.Remotes[MadCloudConstants.TorbeTraCentralRemoteName], gitProject.Owner.Username, token.Token);
                     }
 
@@ -1597,8 +1597,8 @@ namespace TELTATRO.CloudKit
             distributedProvider.Push(MadCloudConstants.TorbeTraCentralRemoteName);
 
             // Release protection from default branch, so assigned users can push..
-            var defaultBranch = await mClient.GetGitProject(project.ContentCentralId.Value);
-            await mClient.UnprotectBranch(defaultBranch.Id, "master");
+            var boundGitProject = await mClient.GetGitProject(project.ContentCentralId.Value);
+            await mClient.UnprotectBranch(boundGitProject.Id, "master");
             return true;
         }
 
@@ -1626,8 +1626,8 @@ namespace TELTATRO.CloudKit
                 staged = !(distributedProvider as ISourceControlProvider).Failed;
 
                 // Release protection from default branch, so assigned users can push..
-                var defaultBranch = await mClient.GetGitProject(project.ContentCentralId.Value);
-                await mClient.UnprotectBranch(defaultBranch.Id, "master");
+                var boundGitProject = await mClient.GetGitProject(project.ContentCentralId.Value);
+                await mClient.UnprotectBranch(boundGitProject.Id, "master");
             }
             return staged;
         }

@@ -243,10 +243,10 @@ namespace TELTATRO.CloudKit
 
         private async Task SetupReviewMap(int licenseId, int projectId)
         {
-            var or = new List<ReviewFileStatuses>() { ReviewFileStatuses.InReview };
+            var statuses = new List<ReviewFileStatuses>() { ReviewFileStatuses.InReview };
             // Only pending reviews still in review, started by this user for this project, are
             // cached.
-            RefreshReviewMap(await GetReviews(licenseId, CloudReviewAuthor.Initiator, or, ReviewFileReviewerStatuses.Pending, projectId, null, 0, 20, false));
+            RefreshReviewMap(await GetReviews(licenseId, CloudReviewAuthor.Initiator, statuses, ReviewFileReviewerStatuses.Pending, projectId, null, 0, 20, false));
         }
 
         public void RefreshReviewMap(IList<ReviewFileModel> reviews)

@@ -19,11 +19,11 @@ namespace TELTATRO.CloudKit
 
         private UserModel mUser;
 
-        private ProjectDashboardModel mSelectedProject;
+        private ProjectDashboardModel mProjectDashboard;
 
-        private ProjectInfoCollectionModel mSelectedProjectInfo;
+        private ProjectInfoCollectionModel mSelectedProjectInfoCollection;
 
-        private LicenseSimpleModel mSelectedLicense;
+        private LicenseSimpleModel mLicense;
 
         private bool mIsProjectOpen;
 
@@ -187,11 +187,11 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public ProjectDashboardModel ProjectDashboard
         {
-            get { return this.mSelectedProject; }
+            get { return this.mProjectDashboard; }
             set
             {
-                if (ReferenceEquals(value, this.mSelectedProject)) return;
-                this.mSelectedProject = value;
+                if (ReferenceEquals(value, this.mProjectDashboard)) return;
+                this.mProjectDashboard = value;
                 this.OnPropertyChanged("ProjectDashboard");
             }
         }
@@ -201,11 +201,11 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public ProjectInfoCollectionModel SelectedProjectInfoCollection
         {
-            get { return this.mSelectedProjectInfo; }
+            get { return this.mSelectedProjectInfoCollection; }
             set
             {
-                if (ReferenceEquals(value, this.mSelectedProjectInfo)) return;
-                this.mSelectedProjectInfo = value;
+                if (ReferenceEquals(value, this.mSelectedProjectInfoCollection)) return;
+                this.mSelectedProjectInfoCollection = value;
                 this.OnPropertyChanged("SelectedProjectInfoCollection");
             }
         }
@@ -229,11 +229,11 @@ namespace TELTATRO.CloudKit
         /// </summary>
         public LicenseSimpleModel License
         {
-            get { return this.mSelectedLicense; }
+            get { return this.mLicense; }
             set
             {
-                if (ReferenceEquals(this.mSelectedLicense, value)) return;
-                this.mSelectedLicense = value;
+                if (ReferenceEquals(this.mLicense, value)) return;
+                this.mLicense = value;
                 this.OnPropertyChanged("License");
             }
         }

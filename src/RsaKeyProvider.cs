@@ -62,10 +62,10 @@ namespace TELTATRO.CloudKit
                 streamWriter.Write(rsaKey.PrivatePEM);
             }
             // OpenSSH public key line: type, base64 blob, then user@machine as the comment.
-            var users = $"ssh-rsa {rsaKey.PublicSSH} {Environment.UserName}@{Environment.MachineName}";
+            var publicKeyLine = $"ssh-rsa {rsaKey.PublicSSH} {Environment.UserName}@{Environment.MachineName}";
             using (var streamWriter = new StreamWriter(PublicKeyPath.ToFileSystemPath()))
             {
-                streamWriter.Write(users);
+                streamWriter.Write(publicKeyLine);
             }
             return PrivateKeyPath.DoesFileExist() && PublicKeyPath.DoesFileExist();
         }
@@ -105,22 +105,22 @@ namespace TELTATRO.CloudKit
             {
                 var pr = new PemReader(r);
                 // Reads the public PEM back so modulus and exponent come from the serialized form.
-                var RSAKeyParams = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)pr.ReadObject();
-                byte[] lengthAssoc = Encoding.Default.GetBytes("ssh-rsa");
+                var rsaKeyParams = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)pr.ReadObject();
+                byte[] keyType = Encoding.Default.GetBytes("ssh-rsa");
                 // BigInteger.ToByteArray is big-endian two's complement, so a modulus with the top
                 // bit set gets a leading zero byte, as the SSH mpint format requires; a 4096-bit
                 // modulus is therefore 513 bytes.
-                var modulus = RSAKeyParams.Modulus.ToByteArray();
-                var exposure = RSAKeyParams.Exponent.ToByteArray();
+                var modulus = rsaKeyParams.Modulus.ToByteArray();
+                var exponent = rsaKeyParams.Exponent.ToByteArray();
                 string base64;
                 using (var stream = new MemoryStream())
                 {
                     // Each field is a 4-byte big-endian length then its bytes, in the order name,
                     // exponent, modulus; changing the order breaks the key format.
-                    stream.Write(ToBytes(lengthAssoc.Length), 0, 4);
-                    stream.Write(lengthAssoc, 0, lengthAssoc.Length);
-                    stream.Write(ToBytes(exposure.Length), 0, 4);
-                    stream.Write(exposure, 0, exposure.Length);
+                    stream.Write(ToBytes(keyType.Length), 0, 4);
+                    stream.Write(keyType, 0, keyType.Length);
+                    stream.Write(ToBytes(exponent.Length), 0, 4);
+                    stream.Write(exponent, 0, exponent.Length);
                     stream.Write(ToBytes(modulus.Length), 0, 4);
                     stream.Write(modulus, 0, modulus.Length);
                     stream.Flush();

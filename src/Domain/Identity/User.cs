@@ -120,23 +120,23 @@ namespace TELTATRO.CloudKit.Domain.Identity
 
                 // When several numbers are flagged, the order of PhoneNumbers decides which one
                 // wins.
-                var defaultPhoneNumber = PhoneNumbers.Where(x => x.IsDefault).ToList();
+                var defaultPhoneNumbers = PhoneNumbers.Where(x => x.IsDefault).ToList();
 
-                if (defaultPhoneNumber.Any())
+                if (defaultPhoneNumbers.Any())
                 {
-                    return defaultPhoneNumber.First().Value;
+                    return defaultPhoneNumbers.First().Value;
                 }
 
                 // Reached when no number is flagged, so an unflagged first entry still gives the
                 // user a number.
-                var firstOrDefault = PhoneNumbers.FirstOrDefault();
+                var firstPhoneNumber = PhoneNumbers.FirstOrDefault();
 
-                if (firstOrDefault == null)
+                if (firstPhoneNumber == null)
                 {
                     return string.Empty;
                 }
 
-                return firstOrDefault.Value;
+                return firstPhoneNumber.Value;
             }
         }
 
