@@ -150,8 +150,8 @@ namespace TELTATRO.CloudKit.Domain
         // License Level Claims
         Administrative = 1,
         /// <summary>
-        /// License level claims run from 1 to 23. Only 0 is project level. A new license level
-        /// claim added after 23 leaves the existing numbers unchanged.
+        /// License level claims run from 1 to 23; ProjectOwner (0), ProjectPush (24) and
+        /// ProjectPull (25) are project level.
         /// </summary>
         Projects = 2,
         Builds = 3,

@@ -24,7 +24,7 @@ namespace TELTATRO.CloudKit.Models
         }
 
         /// <summary>
-        /// Chooses between binding the local project fully and cloning from the server.
+        /// Whether binding creates a new cloud project or binds to an existing one.
         /// </summary>
         private BindProjectType bindType;
         public BindProjectType BindType
@@ -52,7 +52,7 @@ namespace TELTATRO.CloudKit.Models
         // Create Project Page
         private string firstCommitId;
         /// <summary>
-        /// Commit id entered on the create-project page.
+        /// Root commit id of the local git repository; null when the project has no git provider.
         /// </summary>
         public string FirstCommitId
         {

@@ -29,7 +29,7 @@ namespace TELTATRO.CloudKit.Models.Build
         public string PublishStartupFile { get; set; }
 
         /// <summary>
-        /// Lowercased OutputType name, e.g. an enum member "Website" gives "website".
+        /// Lowercased OutputType name, e.g. OutputType.WebHelp gives "webhelp".
         /// </summary>
         public string OutputTypeKeyName
         {

@@ -29,7 +29,7 @@ namespace TELTATRO.CloudKit.Models.Project
         public long TotalSourceFileSize { get; set; }
         public int TotalSourceFileCount { get; set; }
         /// <summary>
-        /// The shown code does not compute this total; whoever fills it decides what it sums.
+        /// Not computed in this kit; the server fills it.
         /// </summary>
         public long TotalProjectStorage { get; set; }
         public int TotalFilesCount { get; set; }

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace TELTATRO.CoreKit
 {
     /// <summary>
-    /// File and folder operations on the disk; the Try methods return false instead of throwing.
+    /// File and folder operations on the disk; the Try methods return false (TryReadStringFromDisk null) instead of throwing.
     /// </summary>
     public class FileSystem
     {
